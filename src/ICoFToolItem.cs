@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface ICoFToolItem
+{
+    void LeftClick();
+    void RightClick();
+    void MiddleClick();
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface ITypeIndexData
+{
+    void Create(Vector3 Position);
+    void Destroyed(Vector3 Position, ref TypeIndexData TID);
+}

@@ -1,0 +1,5 @@
+public interface IVoxelPlayerUI
+{
+    string BlockName();
+    string[] Toggle(bool enable);
+}
