@@ -94,7 +94,7 @@ public class CoFCraftingButton : MonoBehaviour
 
             foreach (ItemSlot slot in craftingGridItems)
             {
-                if (slot.item.name == requirement.name)
+                if (slot.item != null && slot.item.name == requirement.name)
                 {
                     // Split gives back at most what the slot holds, so with stacks of 2 and 5 Wood
                     // and 3 needed, the first gives 2, the second gives 1, and any further slots

@@ -113,11 +113,11 @@ public class ItemSlot : MonoBehaviour
         if (isInventory && !toSwap.isInventory)
         {
             inventory.LogItem(this, quantity, false);
-            inventory.LogItem(this, -toSwap.quantity, false);
+            inventory.LogItem(toSwap, -toSwap.quantity, false);
         }
         else if (!isInventory && toSwap.isInventory)
         {
-            inventory.LogItem(toSwap, -quantity, false);
+            inventory.LogItem(this, -quantity, false);
             inventory.LogItem(toSwap, toSwap.quantity, false);
         }
     }

@@ -352,6 +352,7 @@ public class VoxelPlayerController : MonoBehaviour
     string name = BlockGen.BiomeToUse(vector, noiseGen, noiseByName, height).GetType().Name;
     if (name != lastBiome)
     {
+      lastBiome = name;
       biomeChanged.Invoke(name);
     }
   }

@@ -130,6 +130,7 @@ public class World : MonoBehaviour
 
                 names.Clear();
             }
+            VoxelPlayerController.current.seed = seed;
 
             for (int i = 0; i < blocks.Count; i++)
             {
