@@ -33,7 +33,6 @@ namespace UnityEngine
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0;
         public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);
-        public static bool GetButtonUp(string name) => up.Contains(name);
         public static bool GetKey(KeyCode key) => held.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
         public static bool GetKeyUp(KeyCode key) => up.Contains(key.ToString());

@@ -229,11 +229,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour b)
-        {
-            foreach (var r in routines) if ((object)r.owner == b) r.done = true;
-        }
-
         static void Step(Coroutine co)
         {
             try
