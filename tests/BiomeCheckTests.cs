@@ -7,7 +7,7 @@ using Xunit;
 public class BiomeCheckTests
 {
     // The biome BlockGen gives at p with a noise of this seed, worked out afresh (not from BlockGen's per-column cache).
-    static string BiomeAt(Vector3 p, int seed)
+    internal static string BiomeAt(Vector3 p, int seed)
     {
         FastNoiseLite noise = new FastNoiseLite(seed);
         Dictionary<string, float> n = new Dictionary<string, float>();

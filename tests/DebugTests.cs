@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -26,9 +25,7 @@ public class DebugTests
         while (BlockAt(new Vector3(block.x, top, block.z)) == 0) top--;
         string show = game.Show();
         Assert.Contains("text Block: Block: " + World.current.blocks[chunk.blockIDs[index]].name, show);
-        FastNoiseLite noise = new FastNoiseLite(World.current.seed);
-        Dictionary<string, float> n = BlockGen.CreateNoiseByName(block, noise);
-        Assert.Contains("text Biome: Biome: " + BlockGen.BiomeToUse(block, noise, n, BlockGen.HeigthByNoise(n["Height"])).GetType().Name, show);
+        Assert.Contains("text Biome: Biome: " + BiomeCheckTests.BiomeAt(block, World.current.seed), show);
         Assert.Contains("text Chunk Index: Chunk Index: " + index, show);
         Assert.Contains("text Top: Top: " + top, show);
         Assert.Contains("text Pos: Pos: " + block, show);
