@@ -62,7 +62,7 @@ public class CoFCraftingButton : MonoBehaviour
         foreach (Transform slot in IC.content)
         {
             // Collection stops once there is one slot per product, and the placement loop pairs
-            // emptySlots[i] with product[i] by index.
+            // emptySlots[i] with product[i] by index, so a held slot is only taken for the next product.
             if (emptySlots.Count < product.Count)
             {
                 if (slot.GetComponent<ItemSlot>().item == null)
@@ -71,12 +71,10 @@ public class CoFCraftingButton : MonoBehaviour
                 }
                 else
                 {
-                    foreach (ItemNameAndQuantity prod in product)
+                    ItemNameAndQuantity prod = product[emptySlots.Count];
+                    if (slot.GetComponent<ItemSlot>().item.name == IC.itemByName[prod.name].item.name && slot.GetComponent<ItemSlot>().quantity + prod.quantity <= IC.itemByName[prod.name].item.maxStack)
                     {
-                        if (slot.GetComponent<ItemSlot>().item.name == IC.itemByName[prod.name].item.name && slot.GetComponent<ItemSlot>().quantity + prod.quantity <= IC.itemByName[prod.name].item.maxStack)
-                        {
-                            emptySlots.Add(slot.GetComponent<ItemSlot>());
-                        }
+                        emptySlots.Add(slot.GetComponent<ItemSlot>());
                     }
                 }
             }

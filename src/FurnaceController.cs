@@ -107,12 +107,12 @@ public class FurnaceController : MonoBehaviour
             return false;
         }
         // check that the smelt item will be the same as the currently produced item
-        if(FD.prodItem.name != null && FD.prodItem.name != furnaceItemByName[FD.smeltItem.name].itemProduced)
+        if(FD.prodItem.name != null && FD.prodItem.name != "" && FD.prodItem.name != furnaceItemByName[FD.smeltItem.name].itemProduced)
         {
             return false;
         }
         // check that the produced item isnt already max stack
-        if(FD.prodItem.quantity >= InventoryController.current.itemByName[furnaceItemByName[FD.smeltItem.name].name].item.maxStack)
+        if(FD.prodItem.quantity >= InventoryController.current.itemByName[furnaceItemByName[FD.smeltItem.name].itemProduced].item.maxStack)
         {
             return false;
         }

@@ -119,7 +119,7 @@ public struct InitializeChunkJob : IJob
                 else if (!World.current.chunkByPos.ContainsKey(tempPosition))
                 {
                     // If the pool is empty, or another job registers the position first so TryAdd
-                    // fails, this block is not recorded anywhere.
+                    // fails, this block is not recorded anywhere; the taken chunk goes back to the pool.
                     if (World.current.chunkPool.TryTake(out tempChunk))
                     {
                         if (World.current.chunkByPos.TryAdd(tempPosition, tempChunk))
@@ -128,6 +128,10 @@ public struct InitializeChunkJob : IJob
                             // The block waits in the new chunk's bag until that chunk's own job
                             // reaches the drain step below.
                             World.current.chunksNeeded.Enqueue(tempPosition); // build the chunk too
+                        }
+                        else
+                        {
+                            World.current.chunkPool.Add(tempChunk);
                         }
                     }
                 }
@@ -175,7 +179,8 @@ public struct InitializeChunkJob : IJob
     public void Complete(Chunk chunk)
     {                
         // The IDs are copied into a new array owned by the chunk because Dispose frees the job's
-        // copy; the job must not be used after this call.
+        // copy; the job must not be used after this call. The chunk's old array is freed first.
+        if (chunk.blockIDs.IsCreated) chunk.blockIDs.Dispose();
         chunk.blockIDs = new NativeArray<int>(blocks, Allocator.Persistent);
         chunk.rendered = true;      
         Dispose();

@@ -49,8 +49,11 @@ public class MainMenuController : MonoBehaviour
     public void UpdateRenderDistance()
     {
         // Each distance is clamped to 1..6 and written back to its field, so typing 9 shows 6 and
-        // typing 0 shows 1.
-        Vector3Int rDis = new Vector3Int(Mathf.Clamp(int.Parse(XZ.text), 1, 6), Mathf.Clamp(int.Parse(up.text), 1, 6), Mathf.Clamp(int.Parse(DN.text), 1, 6));
+        // typing 0, nothing or text shows 1.
+        int.TryParse(XZ.text, out int xz);
+        int.TryParse(up.text, out int upDis);
+        int.TryParse(DN.text, out int downDis);
+        Vector3Int rDis = new Vector3Int(Mathf.Clamp(xz, 1, 6), Mathf.Clamp(upDis, 1, 6), Mathf.Clamp(downDis, 1, 6));
         PD.renderDis = rDis;
         XZ.text = rDis.x.ToString();
         up.text = rDis.y.ToString();

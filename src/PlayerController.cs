@@ -203,7 +203,10 @@ public class PlayerController : MonoBehaviour
 
     public void UpdateRenderDistance()
     {
-        Vector3Int renderDistance = new Vector3Int(Mathf.Clamp(int.Parse(XZ.text), 1, 6), Mathf.Clamp(int.Parse(up.text), 1, 6), Mathf.Clamp(int.Parse(DN.text), 1, 6));
+        int.TryParse(XZ.text, out int xz);
+        int.TryParse(up.text, out int upDis);
+        int.TryParse(DN.text, out int downDis);
+        Vector3Int renderDistance = new Vector3Int(Mathf.Clamp(xz, 1, 6), Mathf.Clamp(upDis, 1, 6), Mathf.Clamp(downDis, 1, 6));
         W.renderDistanceXZ = renderDistance.x;
         W.renderDistanceUp = renderDistance.y;
         W.renderDistanceDown = renderDistance.z;

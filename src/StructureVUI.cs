@@ -53,6 +53,7 @@ public class StructureVUI : MonoBehaviour, IVoxelPlayerUI
         Vector3Int start = new Vector3Int(int.Parse(startX.text), int.Parse(startY.text), int.Parse(startZ.text));
         Vector3Int end = new Vector3Int(int.Parse(endX.text), int.Parse(endY.text), int.Parse(endZ.text));
 
+        if (World.current == null || World.currentDataPath == null) { Debug.Log("World or dataPath not Set"); return; }
         for (int x = Mathf.Min(start.x, end.x); x <= Mathf.Max(start.x, end.x); x++)
         {
             for (int y = Mathf.Min(start.y, end.y); y <= Mathf.Max(start.y, end.y); y++)
@@ -68,7 +69,6 @@ public class StructureVUI : MonoBehaviour, IVoxelPlayerUI
                 }
             }
         }
-        if (World.current == null || World.currentDataPath == null) { Debug.Log("World or dataPath not Set"); return; }
         string path = "";
         if (useWorldDataPath)
         {

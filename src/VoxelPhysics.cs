@@ -123,14 +123,18 @@ public class VoxelPhysics
                 break;
         }
 
+        bool hit = false;
         for (int i = 0; i < 4; i++)
         {
             // Rays start at the four corners that ChunkInfo.quads lists for this direction and
-            // reach the speed's size plus the gap; the first corner that hits decides the result.
+            // reach the speed's size plus the gap; each hit shortens the later rays to itself, so
+            // the nearest hit decides the result.
             if (Raycast(obj.position + cubeBounds[ChunkInfo.quads[ChunkInfoDirectionIndex, i]], ChunkInfo.directions[ChunkInfoDirectionIndex], beginDis + endDis, out RaycastInfo RI))
             {
                 // need to take endDis away becasuve the object really stops travelling that distance from a wall, 
                 clampedSpeed = Vector3.Distance(cubeBounds[ChunkInfo.quads[ChunkInfoDirectionIndex, i]] + obj.position, RI.position) - endDis;
+                beginDis = clampedSpeed;
+                hit = true;
 
                 // Speed -0.3, a gap of 0.1 and a hit 0.25 away give 0.15, returned as -0.15. A hit
                 // closer than the gap gives a result that moves the box back.
@@ -138,14 +142,12 @@ public class VoxelPhysics
                 {
                     clampedSpeed = -clampedSpeed;
                 }
-
-                return true;
             }
         }
 
 
 
-        return false;
+        return hit;
     }
 
 }

@@ -123,6 +123,7 @@ public class Chunk
     public void Reset()
     {
         rendered = false;
+        blockIDs.Dispose();
         blockIDs = new NativeArray<int>(ChunkInfo.ChunkSize, Allocator.Persistent, NativeArrayOptions.ClearMemory);
         TIDs.Clear();
         blocksWhileRendering.Clear();

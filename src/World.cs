@@ -316,7 +316,7 @@ public class World : MonoBehaviour
                         string path = Application.persistentDataPath + "/Saves/Chunks/";
                         FE.Write(JsonUtility.ToJson(chunkData), path, Vector3Int.FloorToInt(pos).ToString());
                     }
-                    chunkPositionsSaved.Add(pos);
+                    if (saveLoad && !chunkPositionsSaved.Contains(pos)) chunkPositionsSaved.Add(pos);
                     chunk.Reset();
                     chunkPool.Add(chunk);
                 }
@@ -434,7 +434,7 @@ public class World : MonoBehaviour
                 ChunkData chunkData = new(chunk, key);
                 string path = Application.persistentDataPath + "/Saves/Chunks/";
                 FE.Write(JsonUtility.ToJson(chunkData), path, Vector3Int.FloorToInt(key).ToString());
-                chunkPositionsSaved.Add(key);
+                if (!chunkPositionsSaved.Contains(key)) chunkPositionsSaved.Add(key);
             }
         }
 
@@ -480,6 +480,8 @@ public class World : MonoBehaviour
                 {
                     if (ch.chunkByPos.TryAdd(chunkPos, newChunk))
                         ch.chunksNeeded.Enqueue(chunkPos);
+                    else
+                        ch.chunkPool.Add(newChunk);
                 }
                 else
                 {

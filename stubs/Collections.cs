@@ -28,6 +28,7 @@ namespace Unity.Collections
         T[] Items => buffer?.items ?? throw new ObjectDisposedException("NativeArray", "The array has been disposed or never created.");
         public T this[int index] { get => Items[index]; set => Items[index] = value; }
         public int Length => buffer?.items?.Length ?? 0;
+        public bool IsCreated => buffer?.items != null;
         public T[] ToArray() => (T[])Items.Clone();
         public void Dispose() { if (buffer != null) buffer.items = null; }
     }

@@ -4,7 +4,8 @@ using Xunit;
 public class CraftingTests
 {
     // Job 8 and CoFCraftingButton's all-or-nothing: a recipe takes its requirements and gives its product; short of
-    // requirements or of room nothing changes; the Light recipe works when its first requirement empties its slot.
+    // requirements or of room nothing changes; the Light recipe works when its first requirement empties its slot; each product
+    // goes to its own slot.
     [Fact]
     public void RecipesTakeRequirementsAndGiveProductsOrNothing()
     {
@@ -29,5 +30,13 @@ public class CraftingTests
         PlayerSteps.Give(1, "Coal Ore", 1);
         game.Run("click Light");
         Assert.Equal("Light 4, -, -, -, -, -, -, -, -, Oak Planks 7", PlayerSteps.Inventory());
+
+        // Two products: a slot holding the second product ahead of the empty slots takes no product that is not its own.
+        for (int i = 0; i < 10; i++) PlayerSteps.Slot(i).Clear();
+        PlayerSteps.Give(0, "Oak Log", 1);
+        PlayerSteps.Give(1, "Stone", 5);
+        PlayerSteps.P.UIOBJs[1].GetComponentsInChildren<CoFCraftingButton>()[0].product.Add(new ItemNameAndQuantity("Stone", 1));
+        game.Run("click \"Oak Planks\"");
+        Assert.Equal("-, Stone 5, Oak Planks 4, Stone 1, -, -, -, -, -, -", PlayerSteps.Inventory());
     }
 }

@@ -6,7 +6,8 @@ public class FurnaceTests
 {
     // Job 9 and FurnaceController's rules: right click opens a placed furnace; a full output stops it (no fuel burnt);
     // fuel burns one item at a time, each ore becomes an ingot after its smelt time; sliders show progress and fuel
-    // left; with no ore the fuel is kept; the tint follows the ore, and another ore waits while the output differs.
+    // left; with no ore the fuel is kept; the tint follows the ore, and another ore waits while the output differs;
+    // an empty-named output is empty, and the product's cap stops it.
     [Fact]
     public void SmeltsOreWithFuelIntoIngots()
     {
@@ -15,7 +16,7 @@ public class FurnaceTests
         PlayerSteps.Give(1, "Iron Ore", 2);
         PlayerSteps.Give(2, "Coal Ore", 2);
         PlayerSteps.Give(3, "Iron Ingot", 64);
-        PlayerSteps.Give(4, "Gold Block", 1);
+        PlayerSteps.Give(4, "Gold Block", 2);
         PlayerSteps.PlaceAndOpen(game, "Furnace");
         FurnaceVUI f = FurnaceVUI.current;
         Assert.True(f.gameObject.activeSelf);
@@ -36,8 +37,17 @@ public class FurnaceTests
         float fuel = f.furnaceData.fuelTimeLeft;
         game.Run("click \"Slot 4\"", "click Smelt", "frames 60");
         Assert.Equal(new Color(1, 0.85f, 0.2f), tint.color);
-        Assert.Equal("Coal Ore 1, Gold Block 1, Iron Ingot 2", PlayerSteps.Items(f.fuel, f.smelt, f.prod));
+        Assert.Equal("Coal Ore 1, Gold Block 2, Iron Ingot 2", PlayerSteps.Items(f.fuel, f.smelt, f.prod));
         Assert.Equal(fuel, f.furnaceData.fuelTimeLeft);
         Assert.Equal(0, f.furnaceData.prodTimeSmelting);
+
+        // With the panel closed, an output read back with an empty name is empty; the output stops at the product's cap.
+        Voxel_World_Gen.FurnaceData data = f.furnaceData;
+        game.Run("press Inventory");
+        Assert.False(f.gameObject.activeSelf);
+        InventoryController.current.itemByName["Gold Ingot"].item.maxStack = 1;
+        data.prodItem = new ItemNameAndQuantity("", 0);
+        game.Run("frames 700");
+        Assert.Equal(("Gold Ingot", 1, 1), (data.prodItem.name, data.prodItem.quantity, data.smeltItem.quantity));
     }
 }

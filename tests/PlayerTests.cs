@@ -66,7 +66,8 @@ public class PlayerTests
         game.Run("release \"Tilt Clockwise\"", "frames 1");
         Assert.Equal(0, cam.eulerAngles.z, 1);
 
-        // VoxelPhysics.CheckDirection: a move is cut to stop the gap short of a block, one inside the gap backs off, a free one is kept.
+        // VoxelPhysics.CheckDirection: a move is cut to stop the gap short of a block, one inside the gap backs off, a free one is
+        // kept; with corners over different heights the nearest block cuts it.
         Assert.Equal("Grass", PlayerSteps.Block(new Vector3(0, 41, 0)));
         GameObject box = new GameObject("Box");
         box.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
@@ -80,6 +81,9 @@ public class PlayerTests
         box.transform.position = new Vector3(0.5f, 42.15f, 0.5f); // bottom 0.05 above
         Assert.True(phys.CheckDirection(3, -0.3f, out float back));
         Assert.Equal(0.04f, back, 2);
+        box.transform.position = new Vector3(-1.5f, 48.35f, 2f); // over a drop at z 2: ground at 48 under the -z corners, 45 under the +z ones
+        Assert.True(phys.CheckDirection(3, -4f, out float edge));
+        Assert.Equal(-0.16f, edge, 2); // the nearest corner's hit decides
     }
 
     // Job 5: breaking takes the block's toughness over the tool's speed; too hard for the tool gives nothing.

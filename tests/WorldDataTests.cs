@@ -117,6 +117,11 @@ public class WorldDataTests
         Dictionary<string, float> none = new Dictionary<string, float> { ["Height"] = 0, ["Moisture"] = 2, ["Heat"] = 2, ["Caves"] = 0 };
         Assert.Equal("DefaultGrassLands", region.GetBiome(new Vector3(0, 40, 0), none, 40).GetType().Name);
         Assert.Equal("DefaultBaseUnder", region.GetBiome(new Vector3(0, 30, 0), none, 40).GetType().Name);
+
+        // A biome the region names but was not given is passed over.
+        DefaultRainShadow lost = new DefaultRainShadow { requiredBiomes = new[] { "DefaultBaseUnder", "DefaultGrassLands", "Lost" } };
+        lost.Start(BlockGen.biomes);
+        Assert.Equal("DefaultGrassLands", lost.GetBiome(new Vector3(0, 40, 0), none, 40).GetType().Name);
     }
 
     // HeigthByNoise interpolates between height steps (noise above every step's maxNoise takes the lowest step's

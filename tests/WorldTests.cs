@@ -45,11 +45,13 @@ public class WorldTests
         string file = game.Saves + "Chunks/" + Vector3Int.FloorToInt(home);
         Assert.False(File.Exists(file));
 
+        Unity.Collections.NativeArray<int> homeIDs = World.current.chunkByPos[home].blockIDs;
         Vector3 spawn = vpc.transform.position; // moved as World.Start places a loaded player (walking is job 4's)
         vpc.transform.position = spawn + new Vector3(64, 0, 0);
         game.Run("frames 120");
         Assert.False(World.current.chunkByPos.ContainsKey(home));
         Assert.True(File.Exists(file));
+        Assert.False(homeIDs.IsCreated); // the pooled chunk's array is freed
         Assert.Contains("Diamond Ore", File.ReadAllText(file));
 
         vpc.transform.position = spawn;

@@ -39,7 +39,7 @@ namespace Voxel_World_Gen
             {
                 for (int i = 0; i < requiredBiomes.Length; i++)
                 {
-                    if (biomeByName[requiredBiomes[i]].UseHere(P, noiseByName, height))
+                    if (biomeByName.ContainsKey(requiredBiomes[i]) && biomeByName[requiredBiomes[i]].UseHere(P, noiseByName, height))
                     {
                         pickedBiome = requiredBiomes[i];
                     }
@@ -59,7 +59,7 @@ namespace Voxel_World_Gen
                 }
             }
 
-            return biomeByName[pickedBiome];
+            return biomeByName.GetValueOrDefault(pickedBiome);
         }
     }
 }

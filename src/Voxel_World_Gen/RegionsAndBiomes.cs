@@ -46,7 +46,7 @@ namespace Voxel_World_Gen
             IBiome _chosenBiome = null;
             for (int i = 0; i < requiredBiomes.Length; i++)
             {
-                if (biomeByName[requiredBiomes[i]].UseHere(P, noiseByName, height))
+                if (biomeByName.ContainsKey(requiredBiomes[i]) && biomeByName[requiredBiomes[i]].UseHere(P, noiseByName, height))
                 {
                     _chosenBiome = biomeByName[requiredBiomes[i]];
                 }
@@ -94,7 +94,7 @@ namespace Voxel_World_Gen
             string _biomeName = "null";
             for (int i = 0; i < requiredBiomes.Length; i++)
             {
-                if (biomeByName[requiredBiomes[i]].UseHere(P, noiseByName, height))
+                if (biomeByName.ContainsKey(requiredBiomes[i]) && biomeByName[requiredBiomes[i]].UseHere(P, noiseByName, height))
                 {
                     _biomeName = requiredBiomes[i];
                 }
@@ -104,7 +104,7 @@ namespace Voxel_World_Gen
                 _biomeName = requiredBiomes[0];
             }
 
-            return biomeByName[_biomeName];
+            return biomeByName.GetValueOrDefault(_biomeName);
         }
     }
 
