@@ -1,4 +1,4 @@
-// Issue 4: the player's biome check works with the world's seed and reports a change of biome once.
+// The player's biome check works with the world's seed and reports a change of biome once.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -9,7 +9,7 @@ public class BowTests
     static EnemySpawner Spawner => Engine.Objects.Select(g => g.GetComponent<EnemySpawner>()).First(s => s != null);
     static BowsArrow[] Arrows() => Engine.Objects.Select(g => g.GetComponent<BowsArrow>()).Where(a => a != null).ToArray();
 
-    // Job 17: the Bow shoots only with arrows in slot 9; an arrow flies, sticks in a block, comes loose when it goes, and hurts an enemy.
+    // The Bow shoots only with arrows in slot 9; an arrow flies, sticks in a block, comes loose when it goes, and hurts an enemy.
     [Fact]
     public void ShootsArrows()
     {

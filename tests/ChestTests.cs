@@ -2,7 +2,7 @@ using Xunit;
 
 public class ChestTests
 {
-    // Job 10: right click opens a placed chest; what is put in stays after closing and reopening (opening refills
+    // Right click opens a placed chest; what is put in stays after closing and reopening (opening refills
     // the panel from the chest's data), and after quitting and loading the game scene again.
     [Fact]
     public void KeepsItsItemsThroughReopeningAndReloading()

@@ -1,4 +1,4 @@
-// Issue 3, ChunkInfo: block index layout, chunk positions, and faces hidden or shown as blocks break and come back.
+// ChunkInfo: block index layout, chunk positions, and faces hidden or shown as blocks break and come back.
 using System.Linq;
 using UnityEngine;
 using Xunit;

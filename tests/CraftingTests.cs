@@ -3,7 +3,7 @@ using Xunit;
 
 public class CraftingTests
 {
-    // Job 8 and CoFCraftingButton's all-or-nothing: a recipe takes its requirements and gives its product; short of
+    // Crafting and CoFCraftingButton's all-or-nothing: a recipe takes its requirements and gives its product; short of
     // requirements or of room nothing changes; the Light recipe works when its first requirement empties its slot; each product
     // goes to its own slot.
     [Fact]

@@ -5,7 +5,7 @@ public class DebugTests
 {
     static int BlockAt(Vector3 p) => World.current.GetChunk(p, out Chunk c) ? c.blockIDs[ChunkInfo.indexByLocalPos(p - c.transform.position)] : 0;
 
-    // Job 20: F3 shows the debugger; B with it toggles the block debugger (block, chunk index, top, position); C the chunk outline.
+    // F3 shows the debugger; B with it toggles the block debugger (block, chunk index, top, position); C the chunk outline.
     [Fact]
     public void Overlays()
     {

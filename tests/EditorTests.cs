@@ -4,7 +4,7 @@ using Xunit;
 
 public class EditorTests
 {
-    // Job 12: choose a biome file, edit a text field, a slider and a number, save its JSON; the empty choice does nothing.
+    // Choose a biome file, edit a text field, a slider and a number, save its JSON; the empty choice does nothing.
     [Fact]
     public void EditsAndSavesABiomeFile()
     {

@@ -8,7 +8,7 @@ public class EnemyTests
 
     static int BlockAt(Vector3 p) => World.current.GetChunk(p, out Chunk c) ? c.blockIDs[ChunkInfo.indexByLocalPos(p - c.transform.position)] : 0;
 
-    // Job 16: the spawner puts enemies on the ground of rendered chunks, away from the player.
+    // The spawner puts enemies on the ground of rendered chunks, away from the player.
     [Fact]
     public void SpawnsOnGroundAwayFromThePlayer()
     {
@@ -25,7 +25,7 @@ public class EnemyTests
         Assert.NotEqual(0, BlockAt(spot + Vector3.down));
     }
 
-    // Job 16: out of sight an enemy wanders; in sight it follows the player and hurts on touch; the player's attacks hurt it until it dies.
+    // Out of sight an enemy wanders; in sight it follows the player and hurts on touch; the player's attacks hurt it until it dies.
     [Fact]
     public void WanderFollowTouchAttackDie()
     {

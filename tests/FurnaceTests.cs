@@ -4,7 +4,7 @@ using Xunit;
 
 public class FurnaceTests
 {
-    // Job 9 and FurnaceController's rules: right click opens a placed furnace; a full output stops it (no fuel burnt);
+    // The furnace and FurnaceController's rules: right click opens a placed furnace; a full output stops it (no fuel burnt);
     // fuel burns one item at a time, each ore becomes an ingot after its smelt time; sliders show progress and fuel
     // left; with no ore the fuel is kept; the tint follows the ore, and another ore waits while the output differs;
     // an empty-named output is empty, and the product's cap stops it.

@@ -6,7 +6,7 @@ using Xunit;
 
 public class HealthTests
 {
-    // Job 15: a jump does not hurt, a long fall does; the health bar follows.
+    // A jump does not hurt, a long fall does; the health bar follows.
     [Fact]
     public void LongFallHurts()
     {
@@ -23,7 +23,7 @@ public class HealthTests
         Assert.Equal(health.value, PlayerController.current.healthBar.value);
     }
 
-    // Job 15: sprinting and attacking spend stamina; out of stamina the player walks slowly until it recovers.
+    // Sprinting and attacking spend stamina; out of stamina the player walks slowly until it recovers.
     [Fact]
     public void StaminaSpentAndRecovered()
     {

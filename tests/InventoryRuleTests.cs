@@ -1,4 +1,4 @@
-// Issue 3, the inventory: the tally over slot changes, the click moves, and the inventory saved and filled back.
+// The inventory: the tally over slot changes, the click moves, and the inventory saved and filled back.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -4,7 +4,7 @@ using Xunit;
 
 public class LightTests
 {
-    // Job 19: a placed Light block gets a light object at its centre; breaking the block removes it.
+    // A placed Light block gets a light object at its centre; breaking the block removes it.
     [Fact]
     public void LightFollowsItsBlock()
     {

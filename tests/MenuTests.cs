@@ -8,7 +8,7 @@ public class MenuTests
 {
     static bool Live<T>() where T : Component => Engine.Objects.Any(o => o.GetComponent<T>() != null);
 
-    // Job 1: render distances clamp to 1..6, the music slider sets the volume, a new seed clears the saves;
+    // Render distances clamp to 1..6, the music slider sets the volume, a new seed clears the saves;
     // PlayerData.txt is written when the menu closes; Quit quits.
     [Fact]
     public void SettingsClampClearAndAreWrittenOnClose()
@@ -35,7 +35,7 @@ public class MenuTests
         Assert.Equal(0.7f, pd.musicVolume);
     }
 
-    // Job 2: Play sets the transition's trigger and waits its second before the game scene; Editor leads to scene 2.
+    // Play sets the transition's trigger and waits its second before the game scene; Editor leads to scene 2.
     [Fact]
     public void PlayAndEditorGoThroughTheTransition()
     {

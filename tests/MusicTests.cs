@@ -5,7 +5,7 @@ using Xunit;
 
 public class MusicTests
 {
-    // Job 18: the scene's tracks play one at a time in random order, each followed by a silent gap.
+    // The scene's tracks play one at a time in random order, each followed by a silent gap.
     [Fact]
     public void TracksInRandomOrderWithGaps()
     {

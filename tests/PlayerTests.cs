@@ -34,7 +34,7 @@ static class PlayerSteps
 
 public class PlayerTests
 {
-    // Job 4: jump and fall back, a step stops the walk, mouse look turns it, sprint beats walk, tilt; the clamp rule.
+    // Jump and fall back, a step stops the walk, mouse look turns it, sprint beats walk, tilt; the clamp rule.
     [Fact]
     public void MovesLooksJumpsAndIsStoppedByBlocks()
     {
@@ -86,7 +86,7 @@ public class PlayerTests
         Assert.Equal(-0.16f, edge, 2); // the nearest corner's hit decides
     }
 
-    // Job 5: breaking takes the block's toughness over the tool's speed; too hard for the tool gives nothing.
+    // Breaking takes the block's toughness over the tool's speed; too hard for the tool gives nothing.
     [Fact]
     public void BreaksBlocksByToughnessAndTool()
     {
@@ -123,7 +123,7 @@ public class PlayerTests
         Assert.Equal(1, PlayerSteps.Held("Grass"));
     }
 
-    // Job 6: keys 1-9 pick the hotbar slot whose block a right click places; Chest, Furnace and Light make their data.
+    // Keys 1-9 pick the hotbar slot whose block a right click places; Chest, Furnace and Light make their data.
     [Fact]
     public void PlacesTheHeldBlockWithItsData()
     {
@@ -146,7 +146,7 @@ public class PlayerTests
         Assert.Single(FurnaceController.current.furnaceDataByPos);
     }
 
-    // Job 7: Inventory opens the hand and inventory panels and frees the cursor; again closes them.
+    // Inventory opens the hand and inventory panels and frees the cursor; again closes them.
     [Fact]
     public void InventoryButtonTogglesPanels()
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 public class SaveTests
 {
-    // Job 21: quitting saves the changed chunks, the player's position and settings and the inventory; the next start restores them.
+    // Quitting saves the changed chunks, the player's position and settings and the inventory; the next start restores them.
     [Fact]
     public void QuitSavesAndLoadRestores()
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 public class SettingsTests
 {
-    // Job 13: the hand panel's render distance fields are clamped and applied to World, the slider sets the music volume, Quit saves and ends.
+    // The hand panel's render distance fields are clamped and applied to World, the slider sets the music volume, Quit saves and ends.
     [Fact]
     public void RenderDistanceMusicAndQuit()
     {
@@ -27,7 +27,7 @@ public class SettingsTests
         Assert.Equal(0.6f, pd.musicVolume);
     }
 
-    // Job 14: below the surface the sun goes off, the torch on, skybox and fog switch and the underground render distance applies; the Void pauses the music.
+    // Below the surface the sun goes off, the torch on, skybox and fog switch and the underground render distance applies; the Void pauses the music.
     [Fact]
     public void UndergroundAndVoid()
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 public class StructureTests
 {
-    // Job 11: the structure block's panel captures the box of blocks around it, relative to it, into a structure
+    // The structure block's panel captures the box of blocks around it, relative to it, into a structure
     // set file under the data folder.
     [Fact]
     public void CapturesABoxIntoAStructureSet()

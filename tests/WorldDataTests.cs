@@ -1,4 +1,4 @@
-// Issue 5, the shipped world data: what BlockGen makes of it after World.Start, and the height and region rules.
+// The shipped world data: what BlockGen makes of it after World.Start, and the height and region rules.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

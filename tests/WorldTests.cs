@@ -7,7 +7,7 @@ using Xunit;
 
 public class WorldTests
 {
-    // Job 3: the loading screen counts chunks down and closes; the chunks around the player come from the data
+    // The loading screen counts chunks down and closes; the chunks around the player come from the data
     // (a biome edited in the data shows at the spawn, trees from the structures stand); far chunks are pooled
     // into Saves/Chunks when the player moves away and read back, with a change kept, when the player returns.
     [Fact]
@@ -46,7 +46,7 @@ public class WorldTests
         Assert.False(File.Exists(file));
 
         Unity.Collections.NativeArray<int> homeIDs = World.current.chunkByPos[home].blockIDs;
-        Vector3 spawn = vpc.transform.position; // moved as World.Start places a loaded player (walking is job 4's)
+        Vector3 spawn = vpc.transform.position; // moved as World.Start places a loaded player (walking is tested in PlayerTests)
         vpc.transform.position = spawn + new Vector3(64, 0, 0);
         game.Run("frames 120");
         Assert.False(World.current.chunkByPos.ContainsKey(home));
