@@ -86,19 +86,18 @@ public class World : MonoBehaviour
 
         //File Management nonsense
         {
-            string path = Application.persistentDataPath + "/Saves/";
             bool newWorld = false;
 
             if (saveLoad)
             {
-                foreach (var name in BFE.GetFiles(path))
+                foreach (var name in BFE.GetFiles(savesPath))
                     names.Add(name.Name);
 
                 if (names.Contains("Saved Chunk Positions.txt"))
                 {
                     ChunkPositons positionHolder = new ChunkPositons();
 
-                    JsonUtility.FromJsonOverwrite(FE.Read(path + "/", "Saved Chunk Positions.txt"), positionHolder);
+                    JsonUtility.FromJsonOverwrite(FE.Read(savesPath, "Saved Chunk Positions.txt"), positionHolder);
 
                     foreach (Vector3Int pos in positionHolder.positions)
                         chunkPositionsSaved.Add(pos);
@@ -191,9 +190,9 @@ public class World : MonoBehaviour
 
         Vector3 camPos = Camera.main.transform.position;
         camChunk = new Vector3(
-        (float)Math.Floor((double)(camPos.x / ChunkInfo.size)) * ChunkInfo.size,
-        (float)Math.Floor((double)(camPos.y / ChunkInfo.size)) * ChunkInfo.size,
-        (float)Math.Floor((double)(camPos.z / ChunkInfo.size)) * ChunkInfo.size);
+        (float)Math.Floor(camPos.x / ChunkInfo.size) * ChunkInfo.size,
+        (float)Math.Floor(camPos.y / ChunkInfo.size) * ChunkInfo.size,
+        (float)Math.Floor(camPos.z / ChunkInfo.size) * ChunkInfo.size);
 
         chunkUpdaterJob = new ChunkUpdaterJob();
         chunkUpdaterHandler = chunkUpdaterJob.Schedule();
@@ -220,9 +219,9 @@ public class World : MonoBehaviour
         Vector3 camPos = Camera.main.transform.position;
 
         camChunk = new Vector3(
-        (float)Math.Floor((double)(camPos.x / ChunkInfo.size)) * ChunkInfo.size,
-        (float)Math.Floor((double)(camPos.y / ChunkInfo.size)) * ChunkInfo.size,
-        (float)Math.Floor((double)(camPos.z / ChunkInfo.size)) * ChunkInfo.size);
+        (float)Math.Floor(camPos.x / ChunkInfo.size) * ChunkInfo.size,
+        (float)Math.Floor(camPos.y / ChunkInfo.size) * ChunkInfo.size,
+        (float)Math.Floor(camPos.z / ChunkInfo.size) * ChunkInfo.size);
 
         if (camChunk != camPreviousChunk)
         {
@@ -313,8 +312,7 @@ public class World : MonoBehaviour
                     if (saveLoad)
                     {
                         ChunkData chunkData = new(chunk, pos);
-                        string path = Application.persistentDataPath + "/Saves/Chunks/";
-                        FE.Write(JsonUtility.ToJson(chunkData), path, Vector3Int.FloorToInt(pos).ToString());
+                        FE.Write(JsonUtility.ToJson(chunkData), savesPath + "Chunks/", Vector3Int.FloorToInt(pos).ToString());
                     }
                     if (saveLoad && !chunkPositionsSaved.Contains(pos)) chunkPositionsSaved.Add(pos);
                     chunk.Reset();
@@ -367,9 +365,9 @@ public class World : MonoBehaviour
     public int GetBlockID(Vector3 globalPos, FastNoiseLite noiseGen)
     {
         Vector3 chunkPos = new(
-        (float)Math.Floor((double)(globalPos.x / ChunkInfo.size)) * ChunkInfo.size,
-        (float)Math.Floor((double)(globalPos.y / ChunkInfo.size)) * ChunkInfo.size,
-        (float)Math.Floor((double)(globalPos.z / ChunkInfo.size)) * ChunkInfo.size);
+        (float)Math.Floor(globalPos.x / ChunkInfo.size) * ChunkInfo.size,
+        (float)Math.Floor(globalPos.y / ChunkInfo.size) * ChunkInfo.size,
+        (float)Math.Floor(globalPos.z / ChunkInfo.size) * ChunkInfo.size);
 
         Vector3 localPos = globalPos - chunkPos;
         List<IDPosition> idPositions = new List<IDPosition>();
@@ -432,8 +430,7 @@ public class World : MonoBehaviour
             if (chunkByPos.TryGetValue(key, out Chunk chunk) && chunk.rendered)
             {
                 ChunkData chunkData = new(chunk, key);
-                string path = Application.persistentDataPath + "/Saves/Chunks/";
-                FE.Write(JsonUtility.ToJson(chunkData), path, Vector3Int.FloorToInt(key).ToString());
+                FE.Write(JsonUtility.ToJson(chunkData), savesPath + "Chunks/", Vector3Int.FloorToInt(key).ToString());
                 if (!chunkPositionsSaved.Contains(key)) chunkPositionsSaved.Add(key);
             }
         }
