@@ -25,8 +25,6 @@ namespace Voxel_World_Gen
 
         public void CreateUI()
         {
-            EditorController EC = EditorController.current;  
-
             TMP_InputField TBD = CreateUIHelper.StringInputField("Top Block", topBlock);
             TBD.transform.GetComponent<UIEvent>().editHappend += delegate (Transform t)
             {

@@ -21,8 +21,6 @@ namespace Voxel_World_Gen
 
         public void CreateUI()
         {
-            var V = EditorController.current;
-
             var BTB = CreateUIHelper.StringInputField("Top Block", wetBlock);
             BTB.transform.GetComponent<UIEvent>().editHappend += (t) => { wetBlock = BTB.text; };
             var BBB = CreateUIHelper.StringInputField("Lower Block", dryBlock);
@@ -82,15 +80,15 @@ namespace Voxel_World_Gen
 
                 if (blockHeight == height - World.minDepthForAboveBiomes)
                 {
-                    BlockID = World.current.blockIDByName[dryBlock]; ;
+                    BlockID = World.current.blockIDByName[dryBlock];
                 }
                 else if (noiseByName["Moisture"] < minMoistureForWet)
                 {
-                    BlockID = World.current.blockIDByName[dryBlock]; ;
+                    BlockID = World.current.blockIDByName[dryBlock];
                 }
                 else
                 {
-                    BlockID = World.current.blockIDByName[wetBlock]; ;
+                    BlockID = World.current.blockIDByName[wetBlock];
                 }
             }
 

@@ -31,8 +31,6 @@ namespace Voxel_World_Gen
         
         public void CreateUI()
         {
-            var V = EditorController.current;
-
             var maxMN = CreateUIHelper.NoiseSlider("Max Tree Noise", minTreeNoise);
             maxMN.GetComponent<UIEvent>().editHappend += (t) =>
             {

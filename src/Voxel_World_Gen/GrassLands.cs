@@ -29,8 +29,6 @@ namespace Voxel_World_Gen
 
         public void CreateUI()
         {
-            EditorController EC = EditorController.current;
-
             TMP_InputField OB = CreateUIHelper.StringInputField("Organic Block", organicBlock);
             OB.transform.GetComponent<UIEvent>().editHappend += delegate (Transform t)
             {

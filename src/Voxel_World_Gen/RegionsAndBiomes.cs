@@ -135,7 +135,6 @@ namespace Voxel_World_Gen
 
         public void CreateUI()
         {
-            EditorController _editController = EditorController.current;
             var _maxMN = CreateUIHelper.NoiseSlider("Max Tree Noise", minBushNoise);
             _maxMN.GetComponent<UIEvent>().editHappend += (_t) =>
             {
@@ -241,7 +240,6 @@ namespace Voxel_World_Gen
 
         public void CreateUI()
         {
-            EditorController _editController = EditorController.current;
             var _maxMN = CreateUIHelper.NoiseSlider("Max Tree Noise", minCactiNoise);
             _maxMN.GetComponent<UIEvent>().editHappend += (_t) =>
             {
@@ -312,7 +310,6 @@ namespace Voxel_World_Gen
 
         public void CreateUI()
         {
-            EditorController _editController = EditorController.current;
             var _maxMN = CreateUIHelper.NoiseSlider("Max Tree Noise", minElMagNoise);
             _maxMN.GetComponent<UIEvent>().editHappend += (_t) =>
             {
@@ -393,7 +390,6 @@ namespace Voxel_World_Gen
 
         public void CreateUI()
         {
-            EditorController _editController = EditorController.current;
             var _maxMN = CreateUIHelper.NoiseSlider("Max Tree Noise", minTreeNoise);
             _maxMN.GetComponent<UIEvent>().editHappend += (_t) =>
             {

@@ -25,7 +25,6 @@ namespace Voxel_World_Gen
 
         public void CreateUI()
         {
-            EditorController _editController = EditorController.current;
             var _TBD = CreateUIHelper.StringInputField("Top Block", topBlock);
 
             _TBD.transform.GetComponent<UIEvent>().editHappend += (_t) =>
@@ -136,7 +135,6 @@ namespace Voxel_World_Gen
 
         public void CreateUI()
         {
-            EditorController _editController = EditorController.current;
             var _TBD = CreateUIHelper.StringInputField("Top Block", topBlock);
 
             _TBD.transform.GetComponent<UIEvent>().editHappend += (_t) =>
