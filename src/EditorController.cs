@@ -40,14 +40,14 @@ public class EditorController : MonoBehaviour
         fileSelect.GetComponent<UIEvent>().editHappend += SelectedFile;
 
         filePath = Application.dataPath + "/" + worldDataPath + "Biomes/";
-        List<TMP_Dropdown.OptionData> a = new List<TMP_Dropdown.OptionData>();
+        List<TMP_Dropdown.OptionData> options = new List<TMP_Dropdown.OptionData>();
         foreach (var f in FE.editor.GetFiles(filePath))
         {
             if (f.Extension != ".meta")
-                a.Add(new TMP_Dropdown.OptionData(f.Name));
+                options.Add(new TMP_Dropdown.OptionData(f.Name));
         }
 
-        fileSelect.AddOptions(a);
+        fileSelect.AddOptions(options);
     }
 
     public void SelectedFile(Transform calledFrom)

@@ -43,14 +43,14 @@ public class EnemySpawner : MonoBehaviour
         {
             timeTestSpawn = maxTimeTestSpawn;
 
-            var C = W.chunkByPos.Keys.ToList();
+            var chunkPositions = W.chunkByPos.Keys.ToList();
 
             Chunk curr;
-            for (int i = 0; i < C.Count; i++)
+            for (int i = 0; i < chunkPositions.Count; i++)
             {
-                if (W.GetChunk(C[i], out curr) && curr.rendered)
+                if (W.GetChunk(chunkPositions[i], out curr) && curr.rendered)
                 {
-                    Vector3 pos = new Vector3(Random.Range(0, ChunkInfo.size), Random.Range(0, ChunkInfo.size), Random.Range(0, ChunkInfo.size)) + C[i];
+                    Vector3 pos = new Vector3(Random.Range(0, ChunkInfo.size), Random.Range(0, ChunkInfo.size), Random.Range(0, ChunkInfo.size)) + chunkPositions[i];
 
                     if (Vector3.Distance(pos, VoxelPlayerController.current.transform.position) < distanceFromPlayer)
                     {

@@ -1,7 +1,7 @@
 /*
  * Drives one enemy. Each physics step it removes itself outside active chunks, wanders or chases
  * the player, then moves toward a destination with CharacterController after clipping the step
- * against voxels. Wonder picks random nearby points until the player is within sight, Follow keeps
+ * against voxels. Wander picks random nearby points until the player is within sight, Follow keeps
  * the destination on the target until it is at least maxFollow away, and touching a collider deals
  * damage on a cooldown. A Health component on the same object feeds the health bar and disables
  * the enemy on death.
@@ -78,7 +78,7 @@ public class EnemyTest : MonoBehaviour
             Destroy(gameObject);
         }
 
-        Wonder();
+        Wander();
         Follow();
         Attack();
 
@@ -133,7 +133,7 @@ public class EnemyTest : MonoBehaviour
         return velocity;
     }
 
-    private void Wonder()
+    private void Wander()
     {
         if (target != null)
         {

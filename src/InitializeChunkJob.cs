@@ -54,12 +54,11 @@ public struct InitializeChunkJob : IJob
             // fromjsonoverwrite is faster than fromjson
             JsonUtility.FromJsonOverwrite(World.current.FE.Read(World.savesPath + "Chunks/", Vector3Int.FloorToInt(P).ToString()), chunkData);
             
-            int[] IDs = new int[ChunkInfo.ChunkSize];
             // Runs ChunkSize times, so the saved blockNames must hold at least one name per block
             // and every name must be known to blockIDByName.
-            for (int y = 0; y < IDs.Length; y++)
+            for (int i = 0; i < ChunkInfo.ChunkSize; i++)
             {
-                blocks[y] = World.current.blockIDByName[chunkData.blockNames[y]];
+                blocks[i] = World.current.blockIDByName[chunkData.blockNames[i]];
             }
 
             // Each saved entry rebuilds its data interface and places it at the global position of
@@ -73,7 +72,7 @@ public struct InitializeChunkJob : IJob
         }
         else
         {
-            var N = new FastNoiseLite(World.current.seed);
+            var noiseGen = new FastNoiseLite(World.current.seed);
             List<IDPosition> blocksToChangeOutsideOfChunk = new List<IDPosition>();
             int i = 0;
             // x changes fastest, then y, then z, so with a size of 16 the block at (1, 2, 0) lands
@@ -86,7 +85,7 @@ public struct InitializeChunkJob : IJob
                     {
                         // BlockGen may append blocks whose positions lie outside this chunk to the
                         // shared list, which is handled after the whole chunk is filled.
-                        blocks[i++] = (BlockGen.BlockID(new Vector3(x, y, z) + P, N, ref blocksToChangeOutsideOfChunk));
+                        blocks[i++] = BlockGen.BlockID(new Vector3(x, y, z) + P, noiseGen, ref blocksToChangeOutsideOfChunk);
                     }
                 }
             }

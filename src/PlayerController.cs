@@ -43,7 +43,7 @@ public class PlayerController : MonoBehaviour
     private float sprintSpeed;
     public float fallDamageScale;
 
-    public List<UnityEngine.ScriptableObject> toolItems;
+    public List<ScriptableObject> toolItems;
 
     public Dictionary<string, ICoFToolItem> toolByName = new Dictionary<string, ICoFToolItem>();
 

@@ -60,7 +60,7 @@ public class StructureVUI : MonoBehaviour, IVoxelPlayerUI
             {
                 for (int z = Mathf.Min(start.z, end.z); z <= Mathf.Max(start.z, end.z); z++)
                 {
-                    Vector3 position = (Vector3)new Vector3Int(x, y, z) - (VoxelPlayerController.current.highlightChunk + ChunkInfo.localPosByIndex(VoxelPlayerController.current.highlightIndex));
+                    Vector3 position = new Vector3Int(x, y, z) - (VoxelPlayerController.current.highlightChunk + ChunkInfo.localPosByIndex(VoxelPlayerController.current.highlightIndex));
                     string name = World.current.blocks[World.current.GetBlockID(new Vector3Int(x,y,z), new FastNoiseLite(1337))].name;
                     if (name != "Air")
                     {

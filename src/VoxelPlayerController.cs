@@ -257,7 +257,7 @@ public class VoxelPlayerController : MonoBehaviour
       }
     }
 
-    if (Input.GetButton("Jump") && physV.CheckDirection(3, 0, out float d) && !jumping)
+    if (Input.GetButton("Jump") && physV.CheckDirection(3, 0, out _) && !jumping)
     {
       StartCoroutine(JumpDelay());
     }
@@ -400,7 +400,6 @@ public class VoxelPlayerController : MonoBehaviour
       }
       if (!found)
       {
-        placeBlock = new Block(); highlightBlock = new Block();
         placeBlockOBJ.SetActive(false);
         highlightBlockOBJ.SetActive(false);
         placeBlock = nullBlock; highlightBlock = nullBlock;
@@ -593,12 +592,11 @@ public class VoxelPlayerController : MonoBehaviour
     Dictionary<string, float> noiseByName = BlockGen.CreateNoiseByName(blockOBJPosition, noiseGen);
     int heightByNoise = BlockGen.HeigthByNoise(noiseByName["Height"]);
     string biomeName = BlockGen.BiomeToUse(blockOBJPosition, noiseGen, noiseByName, heightByNoise).GetType().Name;
-    int noiseHeight = BlockGen.HeigthByNoise(noiseByName["Height"]);
     displayBlockDebuggerOBJ.SetActive(true);
     displayBlockDebuggerOBJ.transform.GetChild(0).GetComponent<TMP_Text>().text = "Block: " + highlightBlock.name;
     displayBlockDebuggerOBJ.transform.GetChild(1).GetComponent<TMP_Text>().text = "Biome: " + biomeName;
     displayBlockDebuggerOBJ.transform.GetChild(2).GetComponent<TMP_Text>().text = "Chunk Index: " + highlightIndex;
-    displayBlockDebuggerOBJ.transform.GetChild(3).GetComponent<TMP_Text>().text = "Top: " + noiseHeight;
+    displayBlockDebuggerOBJ.transform.GetChild(3).GetComponent<TMP_Text>().text = "Top: " + heightByNoise;
     displayBlockDebuggerOBJ.transform.GetChild(4).GetComponent<TMP_Text>().text = "Pos: " + blockOBJPosition;
   }
 
